@@ -29,7 +29,7 @@ namespace Zalvilor.RangedDamageFactorTraits
     {
 
         // 검증 대상 trait 4단계 — degree + 자기 인스턴스 읽기 delegate 1쌍으로 묶음
-        private static readonly (int idx, int degree, string traitName, System.Func<RangedDamageFactorTraitsSettings, float> pick)[] entries = new[]
+        private static readonly (int idx, int degree, string traitName, System.Func<RangedDamageFactorTraitsSettings, float> pick)[] entries = new (int, int, string, System.Func<RangedDamageFactorTraitsSettings, float>)[]
         {
             (0, 2,  "ranged++", (RangedDamageFactorTraitsSettings s) => s.rangedPlusPlus),
             (1, 1,  "ranged+",  (RangedDamageFactorTraitsSettings s) => s.rangedPlus),
