@@ -34,14 +34,15 @@ namespace Zalvilor.Host
             var settingsMod = mods.FirstOrDefault(m => m.SettingsCategory() != "");
             var debugActions = types
                 .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                .Where(m => m.GetCustomAttribute<DebugActionAttribute>() != null)
+                .Select(m => (method: m, attribute: m.GetCustomAttribute<DebugActionAttribute>()))
+                .Where(d => d.attribute != null)
                 .ToList();
 
             string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            while ((line = Console.ReadLine()?.Trim()) != null && line != "quit")
             {
-                var words = line.Trim().Split(' ', 3);
-                var rest = line.Trim().Length > words[0].Length ? line.Trim().Substring(words[0].Length + 1) : "";
+                var words = line.Split(' ', 3);
+                var rest = line.Length > words[0].Length ? line.Substring(words[0].Length + 1) : "";
                 switch (words[0])
                 {
                     case "settings":
@@ -72,14 +73,10 @@ namespace Zalvilor.Host
                         Console.WriteLine("settings window closed, settings written");
                         break;
                     case "debug" when rest == "":
-                        foreach (var m in debugActions)
-                        {
-                            var a = m.GetCustomAttribute<DebugActionAttribute>();
-                            Console.WriteLine($"{a.category}: {a.name}");
-                        }
+                        foreach (var (_, attribute) in debugActions) Console.WriteLine($"{attribute.category}: {attribute.name}");
                         break;
                     case "debug":
-                        var action = debugActions.FirstOrDefault(m => m.GetCustomAttribute<DebugActionAttribute>().name == rest);
+                        var action = debugActions.FirstOrDefault(d => d.attribute.name == rest).method;
                         if (action == null) Console.WriteLine($"no debug action: {rest}");
                         else action.Invoke(null, null);
                         break;
