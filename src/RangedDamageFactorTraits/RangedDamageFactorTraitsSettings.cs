@@ -18,11 +18,11 @@ namespace Zalvilor.RangedDamageFactorTraits
         /// Positive values raise and negative values lower the stat; the settings sliders keep the
         /// two plus fields within 0 to 1 and the two minus fields within -1 to 0.
         /// </summary>
-        public float rangedPlusPlus = 0.2f;
-        public float rangedPlus = 0.1f;
-        public float rangedMinus = -0.1f;
-        public float rangedMinusMinus = -0.2f;
-        public bool developerMode = false;
+        public float rangedPlusPlus = DefaultPlusPlus;
+        public float rangedPlus = DefaultPlus;
+        public float rangedMinus = DefaultMinus;
+        public float rangedMinusMinus = DefaultMinusMinus;
+        public bool developerMode = DefaultDeveloperMode;
 
         // ── ResetToDefaults ──
         // Settings UI 의 Reset 버튼으로 호출. 필드별 DefaultValue 상수를 컴파일타임 참조하여
