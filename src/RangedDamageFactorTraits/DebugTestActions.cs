@@ -29,12 +29,12 @@ namespace Zalvilor.RangedDamageFactorTraits
     {
 
         // 검증 대상 trait 4단계 — degree + 자기 인스턴스 읽기 delegate 1쌍으로 묶음
-        private static readonly (int idx, int degree, string traitName, System.Func<RangedDamageFactorTraitsSettings, float> pick)[] entries = new (int, int, string, System.Func<RangedDamageFactorTraitsSettings, float>)[]
+        private static readonly (int idx, int degree, string traitName, Func<RangedDamageFactorTraitsSettings, float> pick)[] entries = new (int, int, string, Func<RangedDamageFactorTraitsSettings, float>)[]
         {
-            (0, 2,  "ranged++", (RangedDamageFactorTraitsSettings s) => s.rangedPlusPlus),
-            (1, 1,  "ranged+",  (RangedDamageFactorTraitsSettings s) => s.rangedPlus),
-            (2, -1, "ranged-",  (RangedDamageFactorTraitsSettings s) => s.rangedMinus),
-            (3, -2, "ranged--", (RangedDamageFactorTraitsSettings s) => s.rangedMinusMinus),
+            (0, 2,  "ranged++", s => s.rangedPlusPlus),
+            (1, 1,  "ranged+",  s => s.rangedPlus),
+            (2, -1, "ranged-",  s => s.rangedMinus),
+            (3, -2, "ranged--", s => s.rangedMinusMinus),
         };
 
         private const string TraitDefName = "Zalvilor_RangedDamageFactorOffset";
