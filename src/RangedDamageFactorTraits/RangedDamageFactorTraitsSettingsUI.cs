@@ -44,8 +44,7 @@ namespace Zalvilor.RangedDamageFactorTraits
             var listing = new Listing_Standard();
             listing.Begin(listingRect);
 
-            var stat = StatDefOf_Zalvilor.Zalvilor_RangedDamageFactor;
-            var statLabel = stat.LabelCap;
+            var statLabel = StatDefOf_Zalvilor.Zalvilor_RangedDamageFactor.LabelCap;
             DrawSection(listing, statLabel);
 
             DrawSliderSignedPercent(listing, "Zalvilor_RangedDamageFactorTraits_Settings_SliderPlusPlus",  statLabel, ref s.rangedPlusPlus,   0f,        SliderAbsMax, SliderStep);
